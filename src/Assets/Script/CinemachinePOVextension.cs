@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class CinemachinePOVextension : MonoBehaviour
+{
+    public float verticalSpeed = 10f;
+}

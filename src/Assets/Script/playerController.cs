@@ -66,8 +66,8 @@ public class playerController : MonoBehaviour
         inputManager = InputManager.Instance;
         cameraTransform = Camera.main.transform;
 
-        cameraStartPos = this.transform.Find("cameraStartPos").position;
-        cameraTargetPos = this.transform.Find("cameraTargetPos").position;
+        cameraStartPos = this.transform.Find("cameraStartPos").localPosition;
+        cameraTargetPos = this.transform.Find("cameraTargetPos").localPosition;
 
         var pov1 = GameObject.Find("CM vcamFps");
         POVextension = pov1.GetComponent<CinemachinePOVextension>();

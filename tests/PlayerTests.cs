@@ -72,8 +72,10 @@ public class PlayerTests
     public void SlopeSlidesDown()
     {
         Start("slope");
+        Assert.True(Walk(5, 0, 0).y < 0);
         Vector3 slide = Walk(50, 0, 0);
         Assert.True(slide.z > 1 && slide.y < -1);
+        Assert.Equal(0.8f, Walk(10, 1, 0).x, 3);
     }
 
     [Fact]

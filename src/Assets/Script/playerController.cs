@@ -114,9 +114,8 @@ public class playerController : MonoBehaviour
         if(IsOnSlope() && WillSlideOnSlope)
         {
             Debug.Log(move);
-            move *= slopeSpeed;
             slopeMoveDirection = GetSlopeDirection() * slopeSpeed;
-            controller.Move((slopeMoveDirection + velocity) * Time.deltaTime);
+            controller.Move(slopeMoveDirection * Time.deltaTime);
         }
         else
         {
@@ -158,7 +157,7 @@ public class playerController : MonoBehaviour
         RaycastHit hit;
         if (Physics.Raycast(transform.position, Vector3.down, out hit, controller.height * 0.5f))
         {
-            return hit.normal;
+            return Vector3.ProjectOnPlane(Vector3.down, hit.normal).normalized;
         }
         return Vector3.up;
     }

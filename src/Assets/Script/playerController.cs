@@ -80,7 +80,7 @@ public class playerController : MonoBehaviour
         {
             HandleMovement();
             Crouch();
-            HeadBolb();
+            HeadBob();
         }
     }
     private void HandleMovement()
@@ -163,7 +163,7 @@ public class playerController : MonoBehaviour
     }
 
 
-    public void HeadBolb()
+    public void HeadBob()
     {
         if(canHeadBob)
         {

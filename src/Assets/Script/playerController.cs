@@ -69,8 +69,7 @@ public class playerController : MonoBehaviour
         cameraStartPos = this.transform.Find("cameraStartPos").localPosition;
         cameraTargetPos = this.transform.Find("cameraTargetPos").localPosition;
 
-        var pov1 = GameObject.Find("CM vcamFps");
-        POVextension = pov1.GetComponent<CinemachinePOVextension>();
+        POVextension = GameObject.Find("CM vcamFps").GetComponent<CinemachinePOVextension>();
 
         virtualCamera = GameObject.Find("CM vcamFps").GetComponent<CinemachineVirtualCamera>();
     }

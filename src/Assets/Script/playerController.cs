@@ -265,8 +265,8 @@ public class playerController : MonoBehaviour
         while (timeElapsed < timeToCrouch)
         {
             float t = timeElapsed / timeToCrouch;
-            controller.height = Mathf.Lerp(currentHeight, targetHeight, timeElapsed / timeToCrouch);
-            controller.center = Vector3.Lerp(currentCenter, targetCenter, timeElapsed / timeToCrouch);
+            controller.height = Mathf.Lerp(currentHeight, targetHeight, t);
+            controller.center = Vector3.Lerp(currentCenter, targetCenter, t);
             if(!isCrouching)
             {
                 followTransform.localPosition = Vector3.Lerp(cameraStartPos, cameraTargetPos, t);

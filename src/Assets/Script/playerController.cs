@@ -251,7 +251,7 @@ public class playerController : MonoBehaviour
 
     private IEnumerator CrouchStand()
     {
-        if (isCrouching && Physics.Raycast(cameraTransform.transform.position, Vector3.up, 1f))
+        if (isCrouching && Physics.Raycast(cameraTransform.position, Vector3.up, 1f))
             yield break;
         duringCrouchAnimation = true;
 
